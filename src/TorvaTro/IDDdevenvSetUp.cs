@@ -19,10 +19,10 @@ namespace IxmeTia
         public override void Install(IDictionary stateSaver)
         {
             base.Install(stateSaver);
+            SetupVS2005();
             SetupVS2008();
-            SetupVS2009();
         }
-        private static void SetupVS2008()
+        private static void SetupVS2005()
         {
             using (RegistryKey kb = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\8.0\Setup\VS"))
             {
@@ -42,7 +42,7 @@ namespace IxmeTia
                 }
             }
         }
-        private static void SetupVS2009()
+        private static void SetupVS2008()
         {
             using (RegistryKey kb = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\9.0\Setup\VS"))
             {
